@@ -1,0 +1,7 @@
+namespace Shadow_RWLib
+{
+    public class RW_IMG
+    {
+
+    }
+}

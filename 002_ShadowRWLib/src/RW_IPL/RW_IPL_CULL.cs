@@ -1,0 +1,30 @@
+using System;
+
+
+using Model;
+using Shadow_GTALib.IPL;
+
+namespace Shadow_RWLib.RW_IPL
+{
+    class RW_IPL_CULL
+    {
+        public static GTA_IPL_CULL Load(String line)
+        {
+            GTA_IPL_CULL cull = new GTA_IPL_CULL();
+
+            string[] s = line.Split(',');
+            cull.Center = new Vector3D(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]));
+            cull.LowerLeft = new Vector3D(float.Parse(s[3]), float.Parse(s[4]), float.Parse(s[5]));
+            cull.UpperRight = new Vector3D(float.Parse(s[6]), float.Parse(s[7]), float.Parse(s[8]));
+            cull.Flags = int.Parse(s[9]);
+            cull.Unknown = int.Parse(s[10]);
+
+            return cull;
+        }
+
+        public static void Save(GTA_IPL_CULL cull)
+        {
+
+        }
+    }
+}

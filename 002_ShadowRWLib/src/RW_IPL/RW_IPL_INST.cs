@@ -1,0 +1,80 @@
+using System;
+
+
+using Model;
+using Shadow_GTALib.IPL;
+
+namespace Shadow_RWLib.RW_IPL
+{
+    class RW_IPL_INST
+    {
+        public static GTA_IPL_INST Load(String line)
+        {
+            GTA_IPL_INST inst = new GTA_IPL_INST();
+
+            string[] s = line.Split(',');
+            inst.ModelID = int.Parse(s[0]);
+            inst.ModelName = s[1];
+            inst.ModelHash = (uint)GenHash(inst.ModelName);
+            inst.Interior = int.Parse(s[2]);
+            inst.Position = new Vector3D(float.Parse(s[3]), float.Parse(s[4]), float.Parse(s[5]));
+            inst.Scale = new Vector3D(float.Parse(s[6]), float.Parse(s[7]), float.Parse(s[8]));
+            inst.Rotation = new Vector4D(float.Parse(s[9]), float.Parse(s[10]), float.Parse(s[11]), float.Parse(s[12]));
+
+            return inst;
+        }
+
+        public static void Save(GTA_IPL_INST inst)
+        {
+
+        }
+
+        static long GenHash(String str)
+        {
+            UInt32 rs = 0;
+            int i = 0;
+            bool usingQuotes = false;
+
+            if (str[i] == '\"')
+            {
+                usingQuotes = true;
+                i++;
+            }
+
+            str = str.ToLower();
+            for (; i < str.Length; i++)
+            {
+                char c = str[i];
+
+                if (usingQuotes && c == '\"')
+                    break;
+
+                if (c == '\\')
+                    c = '/';
+                
+                UInt32 tmp = (UInt32)c;
+
+                tmp += rs;
+                rs = tmp << 10;
+
+                tmp += rs;
+                rs = tmp >> 6;
+                rs ^= tmp;
+            }
+
+            UInt32 n = rs << 3;
+            UInt32 m = rs+n;
+
+            UInt32 nn = m >> 11;
+            n = (nn ^ m);
+
+            m = n << 15;
+            rs = (m + n);
+
+            if (rs < 2)
+                rs += 2;
+
+            return rs;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.IO;
+
+using Model;
+
+namespace Shadow_RWLib.Sections
+{
+    public class RwClump : IrwSection
+    {
+        public void read(BinaryReader br, ModelFile mdl, uint secVersion, uint secSize)
+        {
+            uint atomicCount = br.ReadUInt32();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.IO;
+
+using Model;
+
+namespace Shadow_RWLib.Sections
+{
+    class RwExtension : IrwSection
+    {
+        public void read(BinaryReader br, ModelFile mdl, uint secVersion, uint secSize)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace IV_Model.Exporters
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class WDDExporter
+    {
+
+    }
+}
