@@ -1,6 +1,5 @@
 using Model;
 using Shadow_GTALib;
-using Shadow_GTALib.AGR;
 
 namespace Shadow_RWLib.RW_DAT
 {

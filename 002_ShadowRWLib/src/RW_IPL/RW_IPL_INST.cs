@@ -29,7 +29,7 @@ namespace Shadow_RWLib.RW_IPL
 
         }
 
-        static long GenHash(String str)
+        internal static long GenHash(String str)
         {
             UInt32 rs = 0;
             int i = 0;

@@ -25,12 +25,9 @@ namespace Shadow_RWLib.Sections
 
             mdl.models[0].addGeometry();
 
-            //Add the verts, faces to the current active geometry
+            //Add the verts to the current active geometry; the faces come with the material split
             for (int i = 0; i < vertCount; i++)
                 mdl.models[0].geometrys[0].addVertex();
-
-            for (int i = 0; i < faceCount; i++)
-                mdl.models[0].geometrys[0].addPolygon();
 
             UInt32 extraVertColorCount = br.ReadUInt32();
 
@@ -40,7 +37,7 @@ namespace Shadow_RWLib.Sections
                 for (int i = 0; i < vertCount; i++)
                 {
                     byte r, g, b, a;
-                    r = br.ReadByte(); b = br.ReadByte(); g = br.ReadByte(); a = br.ReadByte();
+                    r = br.ReadByte(); g = br.ReadByte(); b = br.ReadByte(); a = br.ReadByte();
                     mdl.models[0].geometrys[0].verts[i].r = r;
                     mdl.models[0].geometrys[0].verts[i].g = g;
                     mdl.models[0].geometrys[0].verts[i].b = b;

@@ -2,8 +2,8 @@ using System.IO;
 using IV_Model.Common.Compression;
 using IV_Model.Sections;
 using IV_Model.Common;
+using Model;
 using IV_Model;
-using IV_Model.Model;
 
 namespace IV_Model
 {

@@ -4,7 +4,7 @@ using System.Text;
 using Model;
 using IV_Model.Sections;
 using ResourceLib.Common;
-using Common;
+using IV_Model.Common;
 using System.IO;
 using Nini.Config;
 

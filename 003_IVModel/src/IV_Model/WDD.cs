@@ -1,8 +1,6 @@
 using ResourceLib.Common;
 using IV_Model.Sections;
 using Model;
-using Common;
-using SL_Common;
 using System.IO;
 
 namespace IV_Model

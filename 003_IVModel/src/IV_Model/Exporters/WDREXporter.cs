@@ -680,9 +680,10 @@ namespace IV_Model.Exporters
                 bw.Write((float)0.766045);
                 bw.Write((float)0);
 
-                bw.Write(mdl.models[0].lights[i].R);
-                bw.Write(mdl.models[0].lights[i].G);
+                // Colour bytes are stored in B, G, R, A order, as _2DFX reads them.
                 bw.Write(mdl.models[0].lights[i].B);
+                bw.Write(mdl.models[0].lights[i].G);
+                bw.Write(mdl.models[0].lights[i].R);
                 bw.Write(mdl.models[0].lights[i].A);
 
                 bw.Write((float)100);

@@ -3,7 +3,7 @@ using Model;
 using System.IO;
 
 namespace IV_Model.Parsers {
-    public static class WBDParser {
+    public static partial class WBDParser {
         public static void parse(ModelFile mdl, BinaryReader br, WBD wbd, Common.ResourceHeader resHeader) {
 
             // A bounds entry with a null phBoundVar adds no model.

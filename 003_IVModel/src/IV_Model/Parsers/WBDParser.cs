@@ -4,8 +4,6 @@ using System.Linq;
 using ResourceLib.Common;
 using Model;
 using IV_Model.Sections;
-using Common;
-using SL_Common;
 using IV_Model;
 
 namespace IV_Model.Parsers
@@ -14,9 +12,9 @@ namespace IV_Model.Parsers
     /// Builds one fragment per block-map entry and a single renderable model, using the names and
     /// bounds already read into the WBD.
     /// </summary>
-    class WBDParser
+    partial class WBDParser
     {
-        public static void parse(Model.ModelFile mdl, System.IO.BinaryReader br, IV_Model.WBD wbd, Common.ResourceHeader res)
+        public static void parseBlockMap(Model.ModelFile mdl, System.IO.BinaryReader br, IV_Model.WBD wbd, Common.ResourceHeader res)
         {
             // The block map is read from the reader's current position, so the caller must leave
             // the stream at its start.

@@ -1,7 +1,6 @@
 using System.IO;
 using Model;
 using ResourceLib.Common;
-using Common;
 
 namespace IV_Model.Sections
 {

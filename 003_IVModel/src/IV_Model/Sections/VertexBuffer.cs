@@ -1,6 +1,5 @@
 using Model;
 using ResourceLib.Common;
-using SL_Common;
 
 namespace IV_Model.Sections
 {

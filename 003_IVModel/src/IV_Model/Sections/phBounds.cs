@@ -16,6 +16,14 @@ namespace IV_Model.Sections
         public Vector4D min = new Vector4D();
         public Vector4D center = new Vector4D();
 
+        /// <summary>
+        /// How many bounds this one holds: a composite's children, any other bound 1.
+        /// </summary>
+        public int boundCount
+        {
+            get { return phBoundVar is phComposite ? ((phComposite)phBoundVar).children.Count : 1; }
+        }
+
         public phBounds(BinaryReader br)
         {
             uint first = br.ReadUInt32();

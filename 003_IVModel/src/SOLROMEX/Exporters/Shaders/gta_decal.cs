@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using IV_Model.ShaderParams;
 using Model;
 using SOLROMEX.ShaderParams;
-using SL_Model.ModelImporter.Shaders;
 using Int = System.Int32;
 using UInt = System.UInt32;
 using Str = System.String;

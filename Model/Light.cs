@@ -1,0 +1,8 @@
+namespace Model
+{
+    public class Light
+    {
+        public float posX, posY, posZ;
+        public byte R, G, B, A;
+    }
+}
