@@ -14,7 +14,14 @@ namespace ResourceLib.Common.ResourceTypes
         public ushort size;
         public List<T> items = new List<T>();
 
-        public SimpleCollection(BinaryReader br)
+        public SimpleCollection(BinaryReader br) : this(br, false)
+        {
+        }
+
+        /// <summary>
+        /// With itemPointers the header's pointer leads to count pointers, one per item.
+        /// </summary>
+        protected SimpleCollection(BinaryReader br, bool itemPointers)
         {
             offset = ResourceFunctions.readOffset(br);
             count = br.ReadUInt16();
@@ -22,7 +29,15 @@ namespace ResourceLib.Common.ResourceTypes
             long back = br.BaseStream.Position;
 
             br.BaseStream.Seek(offset, SeekOrigin.Begin);
-            items = new SimpleArray<T>(br, count).items;
+            for (int i = 0; i < count; i++)
+            {
+                if (itemPointers)
+                {
+                    br.BaseStream.Seek(offset + i * 4, SeekOrigin.Begin);
+                    br.BaseStream.Seek(ResourceFunctions.readOffset(br), SeekOrigin.Begin);
+                }
+                items.Add(SimpleArray<T>.readItem(br));
+            }
 
             br.BaseStream.Seek(back, SeekOrigin.Begin);
         }
