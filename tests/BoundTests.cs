@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Model;
 using ResourceLib.Common;
@@ -38,6 +39,62 @@ namespace Tests
                 Assert.InRange(geo.verts[i].posZ - exported.verts[i].posZ, -2f / 32767, 2f / 32767);
             }
             Assert.Equal(exported.polys.ConvertAll(p => (p.A, p.B, p.C)), geo.polys.ConvertAll(p => (p.A, p.B, p.C)));
+        }
+
+        /// <summary>
+        /// ground.wbn exported from MakeBound, with its inflated data, flags and bound position.
+        /// </summary>
+        private static (string path, uint flags, byte[] data, int bound) ExportGround()
+        {
+            string path = Path.Combine(Files.NewDir(), "ground.wbn");
+            ModelUtil.export(path, Files.MakeBound("ground"), 2);
+            (uint _, uint flags, byte[] data) = Files.ReadResource(path);
+            return (path, flags, data, BitConverter.ToInt32(data, 8) & 0x0FFFFFFF);
+        }
+
+        [Fact]
+        public void CompositeBoundLoadsEveryChild()
+        {
+            (string path, uint flags, byte[] data, int bound) = ExportGround();
+            Assert.Equal(0u, ResourceFunctions.decodeSize(flags >> 15));
+
+            // A composite header (type 12) whose child table points twice at the exported bound.
+            int composite = data.Length;
+            byte[] grown = new byte[composite + 0xB0];
+            data.CopyTo(grown, 0);
+            grown[composite + 4] = 12;
+            BitConverter.GetBytes(0x50000000u | (uint)(composite + 0xA0)).CopyTo(grown, composite + 0x80);
+            BitConverter.GetBytes((ushort)2).CopyTo(grown, composite + 0x90);
+            BitConverter.GetBytes(0x50000000u | (uint)bound).CopyTo(grown, composite + 0xA0);
+            BitConverter.GetBytes(0x50000000u | (uint)bound).CopyTo(grown, composite + 0xA4);
+            BitConverter.GetBytes(0x50000000u | (uint)composite).CopyTo(grown, 8);
+            Files.WriteResource(path, 32, ResourceFunctions.calculateFlags(grown.Length, 0), grown);
+
+            ModelFile loaded = new ModelFile();
+            ModelUtil.load(path, loaded);
+
+            ModelEntry model = Assert.Single(loaded.models);
+            Assert.Equal(new[] { 0, 1 }, model.geometrys.ConvertAll(g => g.shaderIndex));
+            Assert.All(model.geometrys, g => Assert.Equal(4, g.polys.Count));
+            Assert.Equal(2, model.shaders.Count);
+            Assert.All(model.shaders, s => Assert.True(s.IsCollision));
+        }
+
+        [Fact]
+        public void BoxBoundLoadsAsTheBoxItsHeaderSpans()
+        {
+            (string path, uint flags, byte[] data, int bound) = ExportGround();
+            data[bound + 4] = 3;
+            Files.WriteResource(path, 32, flags, data);
+
+            ModelFile loaded = new ModelFile();
+            ModelUtil.load(path, loaded);
+
+            Geometry box = Assert.Single(Assert.Single(loaded.models).geometrys);
+            Assert.Equal(8, box.verts.Count);
+            Assert.Equal(12, box.polys.Count);
+            BoundInfo corners = BoundInfo.fromVertices(box.verts);
+            Assert.Equal((-2f, -1f, -0.5f, 3f, 2f, 2f), (corners.boundsMinX, corners.boundsMinY, corners.boundsMinZ, corners.boundsMaxX, corners.boundsMaxY, corners.boundsMaxZ));
         }
 
         [Fact]

@@ -69,8 +69,23 @@ namespace IV_Model.Sections
 
         public void Parse(Model.ModelFile mdl, BinaryReader br)
         {
+            ModelEntry model = mdl.models[mdl.models.Count - 1];
             for (int i = 0; i < children.Count; i++)
             {
+                if (children[i].phBoundVar == null)
+                    continue;
+
+                // A child indexes geometries and shaders from 0, so it parses into a model of its
+                // own, and what it made moves across after what the model already holds.
+                ModelFile child = new ModelFile();
+                child.addModel();
+                children[i].phBoundVar.Parse(child, br);
+                foreach (Model.Geometry geometry in child.models[0].geometrys)
+                {
+                    geometry.shaderIndex += model.shaders.Count;
+                    model.geometrys.Add(geometry);
+                }
+                model.shaders.AddRange(child.models[0].shaders);
             }
         }
     }

@@ -61,9 +61,9 @@ namespace IV_Model.ShaderParams
 
         public uint getParamSize()
         {
-            // Header plus name characters, then rounded by calcPadding. For example, a 9-character
-            // name gives 0x29 before rounding.
-            return ResourceFunctions.calcPadding((uint)(paramSize + textureName.Length));
+            // Header plus name characters and the zero byte after them, then rounded by calcPadding.
+            // For example, a 9-character name gives 0x2A before rounding.
+            return ResourceFunctions.calcPadding((uint)(paramSize + textureName.Length + 1));
         }
 
         public void Write(BinaryWriter bw)
