@@ -49,20 +49,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SixteenCharacterTextureNameKeepsTheNextMapInPlace()
-        {
-            string path = Path.Combine(Files.NewDir(), "sign.wdr");
-            ModelFile mdl = Files.MakeDrawable();
-            mdl.models[0].shaders[0].diffMapName = "sixteen_chars_xx";
-            ModelUtil.export(path, mdl, 0);
-
-            ModelFile loaded = new ModelFile();
-            ModelUtil.load(path, loaded);
-
-            AssertSameDrawable(mdl.models[0], Assert.Single(loaded.models));
-        }
-
-        [Fact]
         public void DictionaryAndFragmentLoadTheirDrawables()
         {
             string dir = Files.NewDir();

@@ -112,14 +112,15 @@ namespace Tests
 
         /// <summary>
         /// A model of three geometries, each a quad (two triangles) with its own shader:
-        /// diffuse and normal maps, diffuse only, diffuse and specular maps; and a red light.
+        /// diffuse and normal maps (a 16-character diffuse name, whose zero byte starts a new row),
+        /// diffuse only, diffuse and specular maps; and a red light.
         /// </summary>
         public static ModelFile MakeDrawable()
         {
             ModelFile mdl = new ModelFile();
             mdl.addModel();
             ModelEntry model = mdl.models[0];
-            string[][] maps = { new[] { "d0", "n0", "" }, new[] { "d1", "", "" }, new[] { "d2", "", "s2" } };
+            string[][] maps = { new[] { "sixteen_chars_d0", "n0", "" }, new[] { "d1", "", "" }, new[] { "d2", "", "s2" } };
             for (int g = 0; g < 3; g++)
             {
                 model.addGeometry();
