@@ -39,6 +39,7 @@ namespace Tests
                 Assert.InRange(geo.verts[i].posZ - exported.verts[i].posZ, -2f / 32767, 2f / 32767);
             }
             Assert.Equal(exported.polys.ConvertAll(p => (p.A, p.B, p.C)), geo.polys.ConvertAll(p => (p.A, p.B, p.C)));
+            Assert.True(Files.EndsWithChecksum(path));
         }
 
         /// <summary>
@@ -111,6 +112,16 @@ namespace Tests
 
             Assert.Equal(new[] { "a", "<hash>" + ResourceFunctions.genHash("b") }, loaded.models.ConvertAll(m => m.name));
             Assert.All(loaded.models, m => Assert.Equal(4, Assert.Single(m.geometrys).polys.Count));
+            Assert.True(Files.EndsWithChecksum(path));
+
+            // A bound of a type with no reader adds no model; the next one keeps its own name.
+            (uint _, uint flags, byte[] data) = Files.ReadResource(path);
+            int first = BitConverter.ToInt32(data, BitConverter.ToInt32(data, 24) & 0x0FFFFFFF) & 0x0FFFFFFF;
+            data[first + 4] = 0;
+            Files.WriteResource(path, 32, flags, data);
+            ModelFile skipped = new ModelFile();
+            ModelUtil.load(path, skipped);
+            Assert.Equal("<hash>" + ResourceFunctions.genHash("b"), Assert.Single(skipped.models).name);
         }
     }
 }

@@ -46,6 +46,31 @@ namespace Tests
             ModelUtil.load(path, loaded);
 
             AssertSameDrawable(mdl.models[0], Assert.Single(loaded.models));
+            Assert.True(Files.EndsWithChecksum(path));
+        }
+
+        [Fact]
+        public void ExportWritesGeometryAndShaderCountsThatDiffer()
+        {
+            // Three geometries on two shaders (geometry 2 shares the normal-mapped shader 0), and
+            // one geometry on three shaders.
+            ModelFile shared = Files.MakeDrawable();
+            shared.models[0].geometrys[2].shaderIndex = 0;
+            shared.models[0].shaders.RemoveAt(2);
+            ModelFile spare = Files.MakeDrawable();
+            spare.models[0].geometrys.RemoveRange(1, 2);
+
+            foreach (ModelFile mdl in new[] { shared, spare })
+            {
+                string path = Path.Combine(Files.NewDir(), "model.wdr");
+                ModelUtil.export(path, mdl, 0);
+                ModelFile loaded = new ModelFile();
+                ModelUtil.load(path, loaded);
+
+                ModelEntry model = Assert.Single(loaded.models);
+                Assert.Equal(mdl.models[0].shaders.ConvertAll(s => s.diffMapName), model.shaders.ConvertAll(s => s.diffMapName));
+                Assert.Equal(mdl.models[0].geometrys.ConvertAll(g => (g.shaderIndex, g.verts[3].posX, g.verts[3].r)), model.geometrys.ConvertAll(g => (g.shaderIndex, g.verts[3].posX, g.verts[3].r)));
+            }
         }
 
         [Fact]

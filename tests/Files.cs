@@ -1,7 +1,9 @@
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using ICSharpCode.SharpZipLib.Checksum;
 using Model;
 
 namespace Tests
@@ -45,9 +47,10 @@ namespace Tests
         /// A clump with one geometry of four vertices (vertex 0 green, vertex i > 0 coloured
         /// r = i, g = 2i, b = 3i, a = 4i; u = i / 4, v = 1 - i / 4; normals +z), two materials
         /// textured "tex_a" and "tex_b", and a material split of two triangles, (0,1,2) with
-        /// material 0 and (0,2,3) with material 1.
+        /// material 0 and (0,2,3) with material 1; with geometries 2, that geometry twice, each with
+        /// its own two materials.
         /// </summary>
-        public static void WriteDff(string path)
+        public static void WriteDff(string path, uint geometries = 1)
         {
             byte[] geometryStruct = Struct(bw =>
             {
@@ -98,7 +101,7 @@ namespace Tests
                 Section(0x03, Section(0x0253F2FE, Bytes(bw => bw.Write("root".ToCharArray())))));
             byte[] atomic = Section(0x14, Struct(bw => bw.Write(new byte[16])), Section(0x03));
             byte[] clump = Section(0x10, Struct(bw => { bw.Write(1u); bw.Write(0u); bw.Write(0u); }), frames,
-                Section(0x1A, Struct(bw => bw.Write(1u)), geometry), atomic, Section(0x03));
+                Section(0x1A, new[] { Struct(bw => bw.Write(geometries)) }.Concat(Enumerable.Repeat(geometry, (int)geometries)).ToArray()), atomic, Section(0x03));
             File.WriteAllBytes(path, clump);
         }
 
@@ -200,6 +203,17 @@ namespace Tests
                     z.CopyTo(data);
                 return (type, flags, data.ToArray());
             }
+        }
+
+        /// <summary>
+        /// Whether the resource file ends with the zlib checksum of its inflated data.
+        /// </summary>
+        public static bool EndsWithChecksum(string path)
+        {
+            byte[] file = File.ReadAllBytes(path);
+            Adler32 adler = new Adler32();
+            adler.Update(ReadResource(path).data);
+            return (uint)adler.Value == BinaryPrimitives.ReadUInt32BigEndian(file.AsSpan(file.Length - 4));
         }
 
         public static void WriteResource(string path, uint type, uint flags, byte[] data)

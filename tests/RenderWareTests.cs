@@ -37,6 +37,18 @@ namespace Tests
             Assert.Equal((1f, 2f, -0.5f), (bounds.sphereX, bounds.sphereY, bounds.sphereZ));
             Assert.Equal(MathF.Sqrt(1 + 4 + 0.25f), bounds.sphereW, 5);
             Assert.Equal(bounds.sphereW, model.geometrys[1].boundInfo.sphereW);
+
+            // A second geometry splits its own vertices over its own materials.
+            Files.WriteDff(path, 2);
+            ModelFile two = new ModelFile();
+            ModelUtil.load(path, two);
+            ModelEntry both = Assert.Single(two.models);
+            Assert.Equal(new[] { 4, 4, 4, 4 }, both.geometrys.ConvertAll(g => g.verts.Count));
+            Assert.Equal(new[] { 1, 1, 1, 1 }, both.geometrys.ConvertAll(g => g.polys.Count));
+            Assert.NotSame(both.geometrys[0].verts, both.geometrys[2].verts);
+            Assert.Same(both.geometrys[2].verts, both.geometrys[3].verts);
+            Assert.Equal(new[] { 0, 1, 2, 3 }, both.geometrys.ConvertAll(g => g.shaderIndex));
+            Assert.Equal(new[] { "tex_a", "tex_b", "tex_a", "tex_b" }, both.shaders.ConvertAll(s => s.diffMapName));
         }
     }
 }

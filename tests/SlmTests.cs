@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Model;
@@ -112,14 +113,33 @@ namespace Tests
             Files.WriteDff(Path.Combine(dir, "quad.dff"));
             ModelFile mdl = new ModelFile();
             ModelUtil.load(Path.Combine(dir, "quad.dff"), mdl);
+            mdl.models[0].add2DFX();
+            mdl.models[0].lights[0].posX = 0.5f;
+            mdl.models.Add(mdl.models[0]);
 
-            ModelUtil.save(Path.Combine(dir, "quad.slm"), 0, mdl);
+            // Under a locale whose decimal separator is a comma, the numbers still use a dot.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { ModelUtil.save(Path.Combine(dir, "quad.slm"), 0, mdl); }
+            finally { CultureInfo.CurrentCulture = culture; }
 
             string[] lines = File.ReadAllLines(Path.Combine(dir, "quad.slm"));
-            Assert.Equal(new[] { "1", Path.Combine(dir, "quad"), "2", "4", "1", "0", "0,0,0,0,0,1,0,1,0,255,0,255" }, lines[..7]);
-            Assert.Equal("1,2,3,1", lines[10]);
-            Assert.Equal("1,3,4,2", lines[18]);
-            Assert.Equal(new[] { "2", "1,,tex_a,,", "1,,tex_b,,", "0", "0" }, lines[19..]);
+            Assert.Equal(new[] { "2", Path.Combine(dir, "quad"), "2", "4", "1", "0", "0,0,0,0,0,1,0,1,0,255,0,255" }, lines[..7]);
+            Assert.Equal("2,4,0,0,0,1,0.5,0.5,2,4,6,8", lines[8]);
+            Assert.Equal("1,0,1,2", lines[10]);
+            Assert.Equal("1,0,2,3", lines[18]);
+            Assert.Equal(new[] { "2", "1,,tex_a,,", "1,,tex_b,,", "0", "1", "0.5, 0, 0", Path.Combine(dir, "quad") }, lines[19..26]);
+
+            // loadSLM reads back what save wrote, model after model.
+            ModelFile loaded = new ModelFile();
+            ModelUtil.loadSLM(Path.Combine(dir, "quad.slm"), loaded);
+            Assert.Equal(2, loaded.models.Count);
+            foreach (ModelEntry model in loaded.models)
+            {
+                Assert.Equal(new[] { (0, 1, 2), (0, 2, 3) }, model.geometrys.ConvertAll(g => ((int)g.polys[0].A, (int)g.polys[0].B, (int)g.polys[0].C)));
+                Assert.Equal((0.5f, 0.5f), (model.geometrys[0].verts[2].u, model.geometrys[0].verts[2].v));
+                Assert.Equal(0.5f, Assert.Single(model.lights).posX);
+            }
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using Shadow_RWLib;
 using IV_Model;
 using IV_Model.Exporters;
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace ShadowUtils
@@ -16,7 +17,7 @@ namespace ShadowUtils
     {
         public static void load(string path, ModelFile mdl)
         {
-            BinaryReader br = new BinaryReader(new FileStream(path, FileMode.Open));
+            using BinaryReader br = new BinaryReader(new FileStream(path, FileMode.Open));
             load(br, mdl);
         }
 
@@ -43,8 +44,8 @@ namespace ShadowUtils
                     break;
             }
 
-            // The reader is closed here, so the path overload and loadAndWriteSLM hand over
-            // ownership of the stream they open and never close it themselves.
+            // The reader is closed here; the path overload and loadAndWriteSLM also dispose of the
+            // stream they open, so it is closed when a reader throws.
             br.Close();
         }
 
@@ -73,7 +74,7 @@ namespace ShadowUtils
         public static void loadAndWriteSLM(string path)
         {
             ModelFile mdl = new ModelFile();
-            BinaryReader br = new BinaryReader(new FileStream(path, FileMode.Open));
+            using BinaryReader br = new BinaryReader(new FileStream(path, FileMode.Open));
             load(br, mdl);
 
             // Drops the last four characters and appends ".slm", so "car.dff" becomes "car.slm".
@@ -95,7 +96,7 @@ namespace ShadowUtils
             // Swaps the last three characters for "slm" whatever they were, so "car.wdr" reads
             // "car.slm". The name is assumed to end in a three-letter extension.
             string tempPath = path.Substring(0, path.Length - 3) + "slm";
-            BinaryReader br = new BinaryReader(new FileStream(tempPath, FileMode.Open));
+            using BinaryReader br = new BinaryReader(new FileStream(tempPath, FileMode.Open));
 
             int numModels = br.ReadByte();
             for (int i = 0; i < numModels; i++)
@@ -346,20 +347,19 @@ namespace ShadowUtils
                         for (int k = 0; k < mdl.models[i].geometrys[j].verts.Count; k++)
                         {
                             string vert = "";
-                            // Numbers are turned into text with the current culture, so the
-                            // decimal separator follows the machine's locale.
-                            vert = mdl.models[i].geometrys[j].verts[k].posX + "," + mdl.models[i].geometrys[j].verts[k].posY + "," + mdl.models[i].geometrys[j].verts[k].posZ;
-                            vert += "," + mdl.models[i].geometrys[j].verts[k].normX + "," + mdl.models[i].geometrys[j].verts[k].normY + "," + mdl.models[i].geometrys[j].verts[k].normZ;
-                            vert += "," + mdl.models[i].geometrys[j].verts[k].u + "," + mdl.models[i].geometrys[j].verts[k].v;
+                            // Numbers are turned into text with the invariant culture, so the
+                            // decimal separator is always "." and never the field separator.
+                            vert = mdl.models[i].geometrys[j].verts[k].posX.ToString(CultureInfo.InvariantCulture) + "," + mdl.models[i].geometrys[j].verts[k].posY.ToString(CultureInfo.InvariantCulture) + "," + mdl.models[i].geometrys[j].verts[k].posZ.ToString(CultureInfo.InvariantCulture);
+                            vert += "," + mdl.models[i].geometrys[j].verts[k].normX.ToString(CultureInfo.InvariantCulture) + "," + mdl.models[i].geometrys[j].verts[k].normY.ToString(CultureInfo.InvariantCulture) + "," + mdl.models[i].geometrys[j].verts[k].normZ.ToString(CultureInfo.InvariantCulture);
+                            vert += "," + mdl.models[i].geometrys[j].verts[k].u.ToString(CultureInfo.InvariantCulture) + "," + mdl.models[i].geometrys[j].verts[k].v.ToString(CultureInfo.InvariantCulture);
                             vert += "," + mdl.models[i].geometrys[j].verts[k].r + "," + mdl.models[i].geometrys[j].verts[k].g + "," + mdl.models[i].geometrys[j].verts[k].b + "," + mdl.models[i].geometrys[j].verts[k].a;
                             twriter.WriteLine(vert);
                         }
                         for (int k = 0; k < mdl.models[i].geometrys[j].polys.Count; k++)
                         {
-                            // Vertex indices are written 1-based, and the geometry's shader index,
-                            // also 1-based, is appended as a fourth field. For example, A=0, B=1,
-                            // C=2 with shader 0 gives "1,2,3,1".
-                            twriter.WriteLine((mdl.models[i].geometrys[j].polys[k].A + 1) + "," + (mdl.models[i].geometrys[j].polys[k].B + 1) + "," + (mdl.models[i].geometrys[j].polys[k].C + 1) + "," + (mdl.models[i].geometrys[j].shaderIndex + 1));
+                            // A leading 1 marks a triangle, as loadSLM reads it, then the vertex
+                            // indices. For example, A=0, B=1, C=2 gives "1,0,1,2".
+                            twriter.WriteLine("1," + mdl.models[i].geometrys[j].polys[k].A + "," + mdl.models[i].geometrys[j].polys[k].B + "," + mdl.models[i].geometrys[j].polys[k].C);
                         }
                     }
                     twriter.WriteLine(mdl.models[i].shaders.Count);
@@ -374,12 +374,12 @@ namespace ShadowUtils
                     for (int j = 0; j < mdl.models[i].skeleton.bones.Count; j++)
                     {
                         string boneline = mdl.models[i].skeleton.bones[j].name + ",";
-                        boneline += mdl.models[i].skeleton.bones[j].posX + ",";
-                        boneline += mdl.models[i].skeleton.bones[j].posY + ",";
-                        boneline += mdl.models[i].skeleton.bones[j].posZ + ",";
-                        boneline += mdl.models[i].skeleton.bones[j].rotX + ",";
-                        boneline += mdl.models[i].skeleton.bones[j].rotY + ",";
-                        boneline += mdl.models[i].skeleton.bones[j].rotZ;
+                        boneline += mdl.models[i].skeleton.bones[j].posX.ToString(CultureInfo.InvariantCulture) + ",";
+                        boneline += mdl.models[i].skeleton.bones[j].posY.ToString(CultureInfo.InvariantCulture) + ",";
+                        boneline += mdl.models[i].skeleton.bones[j].posZ.ToString(CultureInfo.InvariantCulture) + ",";
+                        boneline += mdl.models[i].skeleton.bones[j].rotX.ToString(CultureInfo.InvariantCulture) + ",";
+                        boneline += mdl.models[i].skeleton.bones[j].rotY.ToString(CultureInfo.InvariantCulture) + ",";
+                        boneline += mdl.models[i].skeleton.bones[j].rotZ.ToString(CultureInfo.InvariantCulture);
                         twriter.WriteLine(boneline);
                     }
                     twriter.WriteLine(mdl.models[i].lights.Count);
@@ -387,9 +387,9 @@ namespace ShadowUtils
                     {
                         // Light lines use ", " as the separator and carry only the position, not
                         // the colour.
-                        string light = mdl.models[i].lights[j].posX + ", ";
-                        light += mdl.models[i].lights[j].posY + ", ";
-                        light += mdl.models[i].lights[j].posZ;
+                        string light = mdl.models[i].lights[j].posX.ToString(CultureInfo.InvariantCulture) + ", ";
+                        light += mdl.models[i].lights[j].posY.ToString(CultureInfo.InvariantCulture) + ", ";
+                        light += mdl.models[i].lights[j].posZ.ToString(CultureInfo.InvariantCulture);
                         twriter.WriteLine(light);
                     }
                 }
@@ -504,6 +504,15 @@ namespace ShadowUtils
                     // Their content is discarded.
                     string line = treader.ReadLine();
                 }
+                int numLights = Convert.ToInt32(treader.ReadLine());
+                for (int j = 0; j < numLights; j++)
+                {
+                    string[] split = treader.ReadLine().Split(',');
+                    mdl.models[i].add2DFX();
+                    mdl.models[i].lights[j].posX = float.Parse(split[0], CultureInfo.InvariantCulture);
+                    mdl.models[i].lights[j].posY = float.Parse(split[1], CultureInfo.InvariantCulture);
+                    mdl.models[i].lights[j].posZ = float.Parse(split[2], CultureInfo.InvariantCulture);
+                }
             }
             treader.Close();
         }
@@ -511,9 +520,8 @@ namespace ShadowUtils
         {
             for (int i = 0; i < theString.Length; i++)
             {
-                // BinaryWriter encodes each char with its own encoding, UTF-8 by default. ASCII
-                // takes one byte per character, which matches the byte-per-char reader below.
-                bw.Write(theString[i]);
+                // One byte per character, which matches the byte-per-char reader below.
+                bw.Write((byte)theString[i]);
             }
             // A single zero byte ends the string, so a string that itself contains '\0' would be
             // cut short when read back.

@@ -16,7 +16,7 @@ namespace Shadow_RWLib.RW_IDE
             IDEMode mode = IDEMode.Null;
             string line = "";
 
-            StreamReader sr = new StreamReader(fileName);
+            using StreamReader sr = new StreamReader(fileName);
             while ((line = sr.ReadLine()) != null)
             {
                 if (!line.StartsWith("#") && !line.Trim().Equals(""))
@@ -31,7 +31,7 @@ namespace Shadow_RWLib.RW_IDE
                             case "2dfx": mode = IDEMode._2dfx; break;
                         }
                     }
-                    else if (line.Equals("end"))
+                    else if (line.Trim().Equals("end"))
                     {
                         mode = IDEMode.Null;
                     }

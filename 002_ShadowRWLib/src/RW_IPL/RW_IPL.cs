@@ -16,7 +16,7 @@ namespace Shadow_RWLib.RW_IPL
             IPLMode mode = IPLMode.Null;
             string line = "";
 
-            StreamReader sr = new StreamReader(fileName);
+            using StreamReader sr = new StreamReader(fileName);
             while ((line = sr.ReadLine()) != null)
             {
                 if (!line.StartsWith("#") && !line.Trim().Equals(""))
@@ -31,7 +31,7 @@ namespace Shadow_RWLib.RW_IPL
                             case "path": mode = IPLMode.path; break;
                         }
                     }
-                    else if (line.Equals("end"))
+                    else if (line.Trim().Equals("end"))
                     {
                         mode = IPLMode.Null;
                     }

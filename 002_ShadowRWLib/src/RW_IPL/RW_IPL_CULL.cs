@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using Model;
@@ -13,9 +14,9 @@ namespace Shadow_RWLib.RW_IPL
             GTA_IPL_CULL cull = new GTA_IPL_CULL();
 
             string[] s = line.Split(',');
-            cull.Center = new Vector3D(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]));
-            cull.LowerLeft = new Vector3D(float.Parse(s[3]), float.Parse(s[4]), float.Parse(s[5]));
-            cull.UpperRight = new Vector3D(float.Parse(s[6]), float.Parse(s[7]), float.Parse(s[8]));
+            cull.Center = new Vector3D(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture));
+            cull.LowerLeft = new Vector3D(float.Parse(s[3], CultureInfo.InvariantCulture), float.Parse(s[4], CultureInfo.InvariantCulture), float.Parse(s[5], CultureInfo.InvariantCulture));
+            cull.UpperRight = new Vector3D(float.Parse(s[6], CultureInfo.InvariantCulture), float.Parse(s[7], CultureInfo.InvariantCulture), float.Parse(s[8], CultureInfo.InvariantCulture));
             cull.Flags = int.Parse(s[9]);
             cull.Unknown = int.Parse(s[10]);
 

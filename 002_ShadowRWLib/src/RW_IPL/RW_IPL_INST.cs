@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 using Model;
@@ -17,9 +18,9 @@ namespace Shadow_RWLib.RW_IPL
             inst.ModelName = s[1];
             inst.ModelHash = (uint)GenHash(inst.ModelName);
             inst.Interior = int.Parse(s[2]);
-            inst.Position = new Vector3D(float.Parse(s[3]), float.Parse(s[4]), float.Parse(s[5]));
-            inst.Scale = new Vector3D(float.Parse(s[6]), float.Parse(s[7]), float.Parse(s[8]));
-            inst.Rotation = new Vector4D(float.Parse(s[9]), float.Parse(s[10]), float.Parse(s[11]), float.Parse(s[12]));
+            inst.Position = new Vector3D(float.Parse(s[3], CultureInfo.InvariantCulture), float.Parse(s[4], CultureInfo.InvariantCulture), float.Parse(s[5], CultureInfo.InvariantCulture));
+            inst.Scale = new Vector3D(float.Parse(s[6], CultureInfo.InvariantCulture), float.Parse(s[7], CultureInfo.InvariantCulture), float.Parse(s[8], CultureInfo.InvariantCulture));
+            inst.Rotation = new Vector4D(float.Parse(s[9], CultureInfo.InvariantCulture), float.Parse(s[10], CultureInfo.InvariantCulture), float.Parse(s[11], CultureInfo.InvariantCulture), float.Parse(s[12], CultureInfo.InvariantCulture));
 
             return inst;
         }

@@ -24,10 +24,13 @@ namespace Shadow_RWLib.Sections
                 throw new EndOfStreamException();
 
             mdl.models[0].addGeometry();
+            int geo = mdl.models[0].geometrys.Count - 1;
+            //Its material split numbers materials from the first one that its material list adds
+            mdl.models[0].geometrys[geo].shaderIndex = mdl.models[0].shaders.Count;
 
             //Add the verts to the current active geometry; the faces come with the material split
             for (int i = 0; i < vertCount; i++)
-                mdl.models[0].geometrys[0].addVertex();
+                mdl.models[0].geometrys[geo].addVertex();
 
             UInt32 extraVertColorCount = br.ReadUInt32();
 
@@ -38,10 +41,10 @@ namespace Shadow_RWLib.Sections
                 {
                     byte r, g, b, a;
                     r = br.ReadByte(); g = br.ReadByte(); b = br.ReadByte(); a = br.ReadByte();
-                    mdl.models[0].geometrys[0].verts[i].r = r;
-                    mdl.models[0].geometrys[0].verts[i].g = g;
-                    mdl.models[0].geometrys[0].verts[i].b = b;
-                    mdl.models[0].geometrys[0].verts[i].a = a;
+                    mdl.models[0].geometrys[geo].verts[i].r = r;
+                    mdl.models[0].geometrys[geo].verts[i].g = g;
+                    mdl.models[0].geometrys[geo].verts[i].b = b;
+                    mdl.models[0].geometrys[geo].verts[i].a = a;
                 }
             }
 
@@ -53,8 +56,8 @@ namespace Shadow_RWLib.Sections
                     float u = br.ReadSingle();
                     float v = br.ReadSingle();
 
-                    mdl.models[0].geometrys[0].verts[i].u = u;
-                    mdl.models[0].geometrys[0].verts[i].v = v;
+                    mdl.models[0].geometrys[geo].verts[i].u = u;
+                    mdl.models[0].geometrys[geo].verts[i].v = v;
                 }
             }
 
@@ -81,9 +84,9 @@ namespace Shadow_RWLib.Sections
             for (int i = 0; i < vertCount; i++)
             {
                 float x = br.ReadSingle(); float y = br.ReadSingle(); float z = br.ReadSingle();
-                mdl.models[0].geometrys[0].verts[i].posX = x;
-                mdl.models[0].geometrys[0].verts[i].posY = y;
-                mdl.models[0].geometrys[0].verts[i].posZ = z;
+                mdl.models[0].geometrys[geo].verts[i].posX = x;
+                mdl.models[0].geometrys[geo].verts[i].posY = y;
+                mdl.models[0].geometrys[geo].verts[i].posZ = z;
             }
 
             //Normals, if they exist
@@ -94,9 +97,9 @@ namespace Shadow_RWLib.Sections
                     float normX = br.ReadSingle();
                     float normY = br.ReadSingle();
                     float normZ = br.ReadSingle();
-                    mdl.models[0].geometrys[0].verts[i].normX = normX;
-                    mdl.models[0].geometrys[0].verts[i].normY = normY;
-                    mdl.models[0].geometrys[0].verts[i].normZ = normZ;
+                    mdl.models[0].geometrys[geo].verts[i].normX = normX;
+                    mdl.models[0].geometrys[geo].verts[i].normY = normY;
+                    mdl.models[0].geometrys[geo].verts[i].normZ = normZ;
                 }
             }
         }

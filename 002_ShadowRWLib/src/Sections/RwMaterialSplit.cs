@@ -16,17 +16,21 @@ namespace Shadow_RWLib.Sections
             //Unknown
             br.ReadUInt32();
 
+            //The split belongs to the geometry read last
+            int first = mdl.models[0].geometrys.Count - 1;
+            int firstShader = mdl.models[0].geometrys[first].shaderIndex;
+
             for (int i = 0; i < splitCount; i++)
             {
                 if (i > 0)
                 {
                     mdl.models[0].addGeometry();
-                    mdl.models[0].geometrys[i].verts = mdl.models[0].geometrys[0].verts;
+                    mdl.models[0].geometrys[first + i].verts = mdl.models[0].geometrys[first].verts;
                 }
 
                 uint faceCount = br.ReadUInt32();
                 uint materialIndex = br.ReadUInt32();
-                mdl.models[0].geometrys[i].shaderIndex = (int)materialIndex;
+                mdl.models[0].geometrys[first + i].shaderIndex = firstShader + (int)materialIndex;
 
                 int v1 = -1, v2 = -1, v3 = -1;
                 int v5 = -1;
@@ -40,7 +44,7 @@ namespace Shadow_RWLib.Sections
                         v1 = (int)br.ReadUInt32();
                         v2 = (int)br.ReadUInt32();
                         v3 = (int)br.ReadUInt32();
-                        mdl.models[0].geometrys[i].addPolygon((UInt16)v1, (UInt16)v2, (UInt16)v3);
+                        mdl.models[0].geometrys[first + i].addPolygon((UInt16)v1, (UInt16)v2, (UInt16)v3);
                     }
                 }
                 else
@@ -60,22 +64,22 @@ namespace Shadow_RWLib.Sections
                                 {
                                     if (okayFaces % 2 == 0)
                                     {
-                                        mdl.models[0].geometrys[i].addPolygon((UInt16)v1, (UInt16)v2, (UInt16)v3);
+                                        mdl.models[0].geometrys[first + i].addPolygon((UInt16)v1, (UInt16)v2, (UInt16)v3);
                                     }
                                     else
                                     {
-                                        mdl.models[0].geometrys[i].addPolygon((UInt16)v2, (UInt16)v1, (UInt16)v3);
+                                        mdl.models[0].geometrys[first + i].addPolygon((UInt16)v2, (UInt16)v1, (UInt16)v3);
                                     }
                                 }
                                 else
                                 {
                                     if (okayFaces % 2 != 0)
                                     {
-                                        mdl.models[0].geometrys[i].addPolygon((UInt16)v1, (UInt16)v2, (UInt16)v3);
+                                        mdl.models[0].geometrys[first + i].addPolygon((UInt16)v1, (UInt16)v2, (UInt16)v3);
                                     }
                                     else
                                     {
-                                        mdl.models[0].geometrys[i].addPolygon((UInt16)v2, (UInt16)v1, (UInt16)v3);
+                                        mdl.models[0].geometrys[first + i].addPolygon((UInt16)v2, (UInt16)v1, (UInt16)v3);
                                     }
                                 }
                                 okayFaces++;

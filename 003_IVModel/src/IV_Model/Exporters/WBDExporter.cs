@@ -578,9 +578,9 @@ namespace IV_Model.Exporters{
             deflater.Deflate(compressData);
             var size = deflater.TotalOut;
             deflater.Reset();
-            var shortData = new byte[size];
+            var shortData = new byte[size - 2];
             // Drops the first 2 bytes, the zlib header emitted because the Deflater is created
-            // with noZlibHeaderOrFooter=false; the last two array slots stay 0.
+            // with noZlibHeaderOrFooter=false.
             for (int i = 2; i < size; i++){
                 shortData[i - 2] = compressData[i];
             }

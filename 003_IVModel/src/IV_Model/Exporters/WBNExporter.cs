@@ -527,9 +527,9 @@ namespace IV_Model.Exporters
             long size = def.TotalOut;
             def.Reset();
 
-            byte[] ret = new byte[size];
+            byte[] ret = new byte[size - 2];
 
-            // Copying from index 2 drops that header; the trailing checksum stays in the result.
+            // Copying from index 2 drops that header; the trailing checksum ends the result.
             for (int i = 2; i < size; i++)
             {
                 ret[i - 2] = temp[i];

@@ -99,11 +99,10 @@ namespace IV_Model.Exporters
             textureInsertOffsets = new long[mdl.models[0].shaders.Count];
             textureOffsets = new long[mdl.models[0].shaders.Count];
 
-            // Sized by shader count but indexed by geometry in writeVertexBuffer and
-            // replaceOffsets, so this only works while geometry count does not exceed shader
-            // count.
-            vertexDeclInsertOffsets = new long[mdl.models[0].shaders.Count];
-            vertexDeclOffsets = new long[mdl.models[0].shaders.Count];
+            // One vertex declaration per geometry, indexed by geometry in writeVertexBuffer and
+            // replaceOffsets.
+            vertexDeclInsertOffsets = new long[mdl.models[0].geometrys.Count];
+            vertexDeclOffsets = new long[mdl.models[0].geometrys.Count];
 
             shaderOffsets = new long[mdl.models[0].shaders.Count];
             vertexInsertOffsets = new long[mdl.models[0].geometrys.Count][];
@@ -232,10 +231,8 @@ namespace IV_Model.Exporters
             writeModel();
            
             // Write vertex declaration
-            for (int i = 0; i < mdl.models[0].shaders.Count; i++)
+            for (int i = 0; i < mdl.models[0].geometrys.Count; i++)
             {
-                // Indexed by shader here, but writeShaderStuff treats its argument as a geometry
-                // index.
                 vertexDeclOffsets[i] = bw.BaseStream.Position;
                 writeShaderStuff(i);
             }
@@ -952,7 +949,7 @@ namespace IV_Model.Exporters
             compressor.Deflate(bufferCmp);
             long lengthCmp = compressor.TotalOut;
             compressor.Reset();
-            byte[] temp = new byte[lengthCmp];
+            byte[] temp = new byte[lengthCmp - 2];
             for (int i = 2; i < lengthCmp; i++)
             {
                 temp[i - 2] = bufferCmp[i];

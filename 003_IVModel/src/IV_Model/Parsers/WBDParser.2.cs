@@ -10,7 +10,7 @@ namespace IV_Model.Parsers {
             for (int i = 0; i < wbd.boundsList.Count; i++) {
                 if (wbd.boundsList[i].phBoundVar != null) {
                     mdl.addModel();
-                    mdl.models[i].name = wbd.names[i];
+                    mdl.models[mdl.models.Count - 1].name = wbd.names[i];
                     wbd.boundsList[i].phBoundVar.Parse(mdl, br);
                 }
 
